@@ -31,7 +31,8 @@ public class ArchiveComponent:Component
 
     public void SaveObject<T>(T _obj)
     {
-
+        // Stored under the type's name as the JSON text that GetObject reads back.
+        PlayerPrefs.SetString(typeof(T).Name, JsonMapper.ToJson(_obj));
     }
 
     public T GetObject<T>(string _json)
