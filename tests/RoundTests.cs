@@ -197,6 +197,40 @@ public class RoundTests
     }
 
     [Fact]
+    public void ShooterAimsAtThePointerMarksTheHitAndFiresOnRelease()
+    {
+        List<LC_BallContrller> chain = NewRound(1, 2, 1, 2, 1, 2);
+        Vector3 target = chain[2].getPosition();
+        float x = 360 + target.x * 1280 / 12, y = 640 + target.y * 1280 / 12;
+        FireNPC shooter = Object.FindObjectsOfType<FireNPC>().Single();
+        Input.SimulatePointer(x, y, true);
+        Seconds(0.02f);
+        Assert.True(shooter.m_kArrow.activeSelf);
+        Assert.True(Vector3.Distance((target - FirePoint).normalized, shooter.transform.right) < 1e-3f);
+        Assert.Equal(target, shooter.m_kPoint.transform.position);
+        Input.SimulatePointer(x, y, false);
+        Seconds(0.02f);
+        Assert.False(shooter.m_kArrow.activeSelf);
+        Assert.False(shooter.m_kNewBall.gameObject.activeSelf);
+        Assert.Single(Field<List<LC_FireBallController>>(Style, "mActiveBallQueue"));
+        Seconds(0.3f);
+        Assert.True(shooter.m_kNewBall.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void EffectsGoBackToTheirPoolAfterAShortLife()
+    {
+        Transform actors = World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform;
+        World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_hit_super_01", actors, Vector3.one);
+        GameObject effect = actors.Find("effects_hit_super_01").gameObject;
+        Assert.Equal(Vector3.one, effect.transform.position);
+        Seconds(1.1f);
+        Assert.False(effect.activeInHierarchy);
+        Assert.Same(effect, AssetPoolManager.Instance.Fetch("GameAssets/Gfx/effects/effects_hit_super_01", AssetConstant.AssetsType.Model));
+        AssetPoolManager.Instance.Recycle(effect);
+    }
+
+    [Fact]
     public void CharTypeTableIsReadIntoEntries()
     {
         CS_CharType.DataEntry bomb = DBManager.Instance.m_kCS_CharType.GetEntryPtr(4);
