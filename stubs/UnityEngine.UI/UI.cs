@@ -15,8 +15,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction _call) => m_kListeners.Add(_call);
 
-        public void RemoveListener(UnityAction _call) => m_kListeners.Remove(_call);
-
         public void Invoke()
         {
             foreach (UnityAction call in m_kListeners.ToArray()) call();
@@ -46,7 +44,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text { get; set; } = string.Empty;
-        public Font font { get; set; }
     }
 
     public class Image : Graphic

@@ -7,7 +7,6 @@ namespace UnityEngine
     public class SpriteRenderer : Behaviour
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
     public class TextMesh : Behaviour
@@ -27,7 +26,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
         public float distance;
 
         public static implicit operator bool(RaycastHit2D _hit) => _hit.collider != null;
@@ -61,7 +59,6 @@ namespace UnityEngine
                 if (t < 0 || (hit.collider != null && t >= hit.distance)) continue;
                 hit.collider = c;
                 hit.distance = t;
-                hit.point = _origin + d * t;
             }
             return hit;
         }

@@ -263,8 +263,6 @@ namespace UnityEngine
 
         public bool isDone { get; private set; }
 
-        public float progress => isDone ? 1 : 0;
-
         /// <summary>A handler added after completion runs at once.</summary>
         public event Action<AsyncOperation> completed
         {

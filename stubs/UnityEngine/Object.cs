@@ -193,10 +193,6 @@ namespace UnityEngine
 
         public Transform parent { get { return m_kParent; } set { SetParent(value); } }
 
-        public int childCount => m_kChildren.Count;
-
-        public Transform GetChild(int _index) => m_kChildren[_index];
-
         public IEnumerator GetEnumerator() => m_kChildren.ToArray().GetEnumerator();
 
         internal string Path => m_kParent == null ? name : m_kParent.Path + "/" + name;

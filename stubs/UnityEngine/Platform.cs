@@ -176,7 +176,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
 
         /// <summary>The first active camera.</summary>
