@@ -204,9 +204,9 @@ public class GameStylesShoot : GameStylesBase
 			break;
 		}
 		ObserverHelper<bool>.SendMessage(MessageMonitorType.RefreshGrade, this, new MessageArgs<bool>(true));
-		// Reaching the target ends the level as a win: the level counter advances and the state
-		// machine moves to game over with type Next.
-		if (CouncilGrade >= CouncilGradeMax)
+		// Reaching the target while the round is still on ends the level as a win, once: the level
+		// counter advances and the state machine moves to game over with type Next.
+		if (CouncilGrade >= CouncilGradeMax && m_kGameOverType == GameOverType.None)
 		{
 			Debug.Log("@@@@@@@@结束咯");
 			TotalLevel++;

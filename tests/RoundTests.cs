@@ -172,6 +172,19 @@ public class RoundTests
     }
 
     [Fact]
+    public void ComboMatchReachingTheTargetAdvancesOneLevel()
+    {
+        List<LC_BallContrller> chain = NewRound(3, 2, 2, 1, 1, 2, 3);
+        Style.CouncilGrade = Style.CouncilGradeMax - 4;
+        FireAt(1, chain[3], -0.15f);
+        Seconds(0.5f);
+        Assert.Equal(GameStylesShoot.GameOverType.Next, Style.m_kGameOverType);
+        Until(() => Machine.m_eCurrentStateType == StateType.Game_Play, 3);
+        Assert.Equal(2, Style.TotalLevel);
+        Assert.Equal(110, Style.CouncilGradeMax);
+    }
+
+    [Fact]
     public void TailPassingTheFailurePointLosesAndTheNextRoundResets()
     {
         List<LC_BallContrller> chain = NewRound(1, 2, 3);
