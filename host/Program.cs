@@ -3,6 +3,8 @@
 //   wait S       run S seconds of frames
 //   click X Y    press the pointer at screen pixel X,Y for one frame, then release it for one
 //   button NAME  click the Button of the active object named NAME
+//   drag NAME X1 Y1 X2 Y2  on the EventTrigger of the active object named NAME, begin a drag with the pointer at
+//                screen pixel X1,Y1, drag to X2,Y2 and end it there, in one frame
 //   look         print each active object: its path, position, and text, sprite or sound
 // End of input quits. With the argument BelriniaAdsTest it shows the ad test screen instead of the game.
 using System;
@@ -10,6 +12,7 @@ using System.Globalization;
 using System.Text;
 using TelbeBex;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Program
@@ -101,6 +104,23 @@ public static class Program
                 else
                 {
                     Console.WriteLine("no active button named " + parts[1]);
+                }
+                break;
+            case "drag":
+                GameObject dragged = GameObject.Find(parts[1]);
+                EventTrigger trigger = dragged != null ? dragged.GetComponent<EventTrigger>() : null;
+                if (trigger != null)
+                {
+                    var from = new Vector2(float.Parse(parts[2], CultureInfo.InvariantCulture), float.Parse(parts[3], CultureInfo.InvariantCulture));
+                    var to = new Vector2(float.Parse(parts[4], CultureInfo.InvariantCulture), float.Parse(parts[5], CultureInfo.InvariantCulture));
+                    trigger.OnBeginDrag(new PointerEventData { position = from });
+                    trigger.OnDrag(new PointerEventData { position = to });
+                    trigger.OnEndDrag(new PointerEventData { position = to });
+                    Engine.Frame();
+                }
+                else
+                {
+                    Console.WriteLine("no active EventTrigger named " + parts[1]);
                 }
                 break;
             case "look":

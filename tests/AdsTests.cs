@@ -111,6 +111,26 @@ public class AdsTests
     }
 
     [Fact]
+    public void DraggedIconMovesWithThePointerSlidesBackInsideAndStillOpensItsLink()
+    {
+        Ads.ShowIcon(BelriniaAdsIconPosition.TopRight);
+        Seconds(0.04f);
+        Transform icon = GameObject.Find("BelriniaAds/Canvas/Icon").transform;
+        Program.Run("drag Icon 360 640 300 500");
+        Assert.Equal(new Vector3(200, 400, 0), icon.localPosition);
+        Program.Run("drag Icon 360 640 1000 640");
+        Assert.True(icon.localPosition.x > 800);
+        Seconds(3);
+        Assert.Equal(260, icon.localPosition.x, 0);
+        var output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        Click("BelriniaAds/Canvas/Icon");
+        Console.SetOut(console);
+        Assert.Contains("OpenURL https://example.com/android/app", output.ToString());
+    }
+
+    [Fact]
     public void TestScreenListsEachPressAndAdEvent()
     {
         Program.CreateAdsTestScreen();

@@ -118,5 +118,19 @@ namespace UnityEngine.EventSystems
         }
 
         public List<Entry> triggers { get; set; } = new List<Entry>();
+
+        public void OnBeginDrag(PointerEventData _eventData) => Execute(EventTriggerType.BeginDrag, _eventData);
+
+        public void OnDrag(PointerEventData _eventData) => Execute(EventTriggerType.Drag, _eventData);
+
+        public void OnEndDrag(PointerEventData _eventData) => Execute(EventTriggerType.EndDrag, _eventData);
+
+        private void Execute(EventTriggerType _id, BaseEventData _eventData)
+        {
+            foreach (Entry entry in triggers.ToArray())
+            {
+                if (entry.eventID == _id) entry.callback.Invoke(_eventData);
+            }
+        }
     }
 }
