@@ -80,15 +80,15 @@ public static class Program
         switch (parts[0])
         {
             case "wait":
-                int frames = (int)Math.Round(float.Parse(parts[1], CultureInfo.InvariantCulture) / Engine.FrameTime);
+                int frames = (int)Math.Round(Number(parts[1]) / Engine.FrameTime);
                 for (int i = 0; i < frames; i++)
                 {
                     Engine.Frame();
                 }
                 break;
             case "click":
-                float x = float.Parse(parts[1], CultureInfo.InvariantCulture);
-                float y = float.Parse(parts[2], CultureInfo.InvariantCulture);
+                float x = Number(parts[1]);
+                float y = Number(parts[2]);
                 Input.SimulatePointer(x, y, true);
                 Engine.Frame();
                 Input.SimulatePointer(x, y, false);
@@ -111,8 +111,8 @@ public static class Program
                 EventTrigger trigger = dragged != null ? dragged.GetComponent<EventTrigger>() : null;
                 if (trigger != null)
                 {
-                    var from = new Vector2(float.Parse(parts[2], CultureInfo.InvariantCulture), float.Parse(parts[3], CultureInfo.InvariantCulture));
-                    var to = new Vector2(float.Parse(parts[4], CultureInfo.InvariantCulture), float.Parse(parts[5], CultureInfo.InvariantCulture));
+                    var from = new Vector2(Number(parts[2]), Number(parts[3]));
+                    var to = new Vector2(Number(parts[4]), Number(parts[5]));
                     trigger.OnBeginDrag(new PointerEventData { position = from });
                     trigger.OnDrag(new PointerEventData { position = to });
                     trigger.OnEndDrag(new PointerEventData { position = to });
@@ -138,6 +138,8 @@ public static class Program
                 break;
         }
     }
+
+    private static float Number(string _text) => float.Parse(_text, CultureInfo.InvariantCulture);
 
     private static void Look(Transform _transform, string _path)
     {

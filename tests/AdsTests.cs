@@ -23,6 +23,17 @@ public class AdsTests
 
     private static bool Shown(string _path) => GameObject.Find("BelriniaAds/Canvas/" + _path) != null;
 
+    /// <summary>What the action prints to the console.</summary>
+    private static string Printed(Action _action)
+    {
+        var output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        _action();
+        Console.SetOut(console);
+        return output.ToString();
+    }
+
     [Fact]
     public void FirstInitUnpacksTheZipAndReadsOtherAppsAds()
     {
@@ -65,15 +76,11 @@ public class AdsTests
         Assert.True(Shown("FullScreen/Close"));
         Ads.CloseReward();
         Assert.True(Shown("FullScreen"));
-        var output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        Ads.CloseInsert();
-        Console.SetOut(console);
+        string printed = Printed(Ads.CloseInsert);
         Ads.OnInsertAdClosed -= onClosed;
         Assert.False(Shown("FullScreen"));
         Assert.Equal(1, closed);
-        Assert.Contains("Ads: show banner", output.ToString());
+        Assert.Contains("Ads: show banner", printed);
     }
 
     [Fact]
@@ -122,12 +129,7 @@ public class AdsTests
         Assert.True(icon.localPosition.x > 800);
         Seconds(3);
         Assert.Equal(260, icon.localPosition.x, 0);
-        var output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        Click("BelriniaAds/Canvas/Icon");
-        Console.SetOut(console);
-        Assert.Contains("OpenURL https://example.com/android/app", output.ToString());
+        Assert.Contains("OpenURL https://example.com/android/app", Printed(() => Click("BelriniaAds/Canvas/Icon")));
     }
 
     [Fact]
