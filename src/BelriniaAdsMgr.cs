@@ -33,6 +33,7 @@ public class BelriniaAdsMgr
             // On a download error nothing is read, and the ad lists stay empty for this session.
             if (wr.error != null)
             {
+                wr.Dispose();
                 return;
             }
             if (wr.isDone)
@@ -281,7 +282,9 @@ public class BelriniaAdsMgr
         BelriniaAdsItem cfg = iconAdsItems[randomIndex];
         if (cfg.type == BelriniaAdsItem.AdsContentType.img)
         {
-            Texture2D texture = ResLoader.DownloadSync(cfg.sourceFilePath).texture;
+            WWW www = ResLoader.DownloadSync(cfg.sourceFilePath);
+            Texture2D texture = www.texture;
+            www.Dispose();
             belriniaAdsUI.PlayIconImage(texture, cfg.showTime, cfg.canCloseTime);
         }
         else if (cfg.type == BelriniaAdsItem.AdsContentType.video)
@@ -313,7 +316,9 @@ public class BelriniaAdsMgr
         BelriniaAdsItem cfg = insertAdsItems[randomIndex];
         if (cfg.type == BelriniaAdsItem.AdsContentType.img)
         {
-            Texture2D texture = ResLoader.DownloadSync(cfg.sourceFilePath).texture;
+            WWW www = ResLoader.DownloadSync(cfg.sourceFilePath);
+            Texture2D texture = www.texture;
+            www.Dispose();
             belriniaAdsUI.PlayFullScreenImage(texture, cfg.showTime, cfg.canCloseTime);
         }
         else if (cfg.type == BelriniaAdsItem.AdsContentType.video)
@@ -347,7 +352,9 @@ public class BelriniaAdsMgr
 
         if (cfg.type == BelriniaAdsItem.AdsContentType.img)
         {
-            Texture2D texture = ResLoader.DownloadSync(cfg.sourceFilePath).texture;
+            WWW www = ResLoader.DownloadSync(cfg.sourceFilePath);
+            Texture2D texture = www.texture;
+            www.Dispose();
             belriniaAdsUI.PlayFullScreenImage(texture, cfg.showTime, cfg.canCloseTime);
         }
         else if (cfg.type == BelriniaAdsItem.AdsContentType.video)

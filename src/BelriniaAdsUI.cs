@@ -391,12 +391,10 @@ public class BelriniaAdsUI : MonoBehaviour {
             leftTimeFullScreen = showTime;
         }
         fullScreenCloseBtn.gameObject.SetActive(false);
-        if (canCloseTime>=0)
-        {
-            // The close delay is only stored here. Its timer starts in onFullScreenVideoPrepare,
-            // so the wait counts from when the video is ready.
-            delayTimeFullScreen = canCloseTime;
-        }
+        // The close delay is only stored here, a negative one too, so no earlier ad's delay is
+        // left over. Its timer starts in onFullScreenVideoPrepare, so the wait counts from when
+        // the video is ready.
+        delayTimeFullScreen = canCloseTime;
         PauseGameAudio();
     }
 
@@ -442,9 +440,9 @@ public class BelriniaAdsUI : MonoBehaviour {
         // Only sources that are enabled and playing right now are muted, and their volumes are
         // saved. Sounds that start later are not muted.
         AudioSource[] audio = FindObjectsOfType<AudioSource>();
-        // The dictionary is cleared first, so a second call replaces the saved list. Any source
-        // already muted was still playing, so it would be saved at volume 0.
-        playingAds.Clear();
+        // Volumes saved by an earlier ad still showing are put back first, so a second call saves
+        // the real volumes again and not the muted 0.
+        ResumeGameAudio();
         foreach (var item in audio)
         {
             if (item.enabled && item.isPlaying && item != audioIco && item != audioFull)

@@ -92,6 +92,8 @@ public class GameStylesShoot : GameStylesBase
 
 	private float mAttackSpeed = 1f;
 
+	private Coroutine mSlowDown;
+
 	private List<LC_BallContrller> EliminateQueue = new List<LC_BallContrller>();
 
 	private List<LC_BallContrller> FallbackQueue = new List<LC_BallContrller>();
@@ -625,7 +627,12 @@ public class GameStylesShoot : GameStylesBase
 					}
 					else if (lC_BallContrller3.m_eLogicalObjectType == LogicObject.LogicalObjectType.SlowDown)
 					{
-						AMonoSingleton<App>.Instance.StartCoroutine(SlowDown());
+						// A new slow-down replaces the running one, so its full five seconds count.
+						if (mSlowDown != null)
+						{
+							AMonoSingleton<App>.Instance.StopCoroutine(mSlowDown);
+						}
+						mSlowDown = AMonoSingleton<App>.Instance.StartCoroutine(SlowDown());
 						World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_prop_time_02", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform);
 					}
 					else if (lC_BallContrller3.m_eLogicalObjectType == LogicObject.LogicalObjectType.Colorful)

@@ -27,14 +27,18 @@ public class LC_FireBallController : LogicObject
 
     public override void Dispose()
     {
-        m_kFireBall.uinit();
-        AssetPoolManager.Instance.Recycle(m_kFireBall.gameObject);
-        m_kFireBall = null;
+        // With no table entry Awake fetched no view, so there is none to recycle.
+        if (m_kFireBall != null)
+        {
+            m_kFireBall.uinit();
+            AssetPoolManager.Instance.Recycle(m_kFireBall.gameObject);
+            m_kFireBall = null;
+        }
         base.Dispose();
     }
 
     /// <summary>
-    /// With no table entry, no view is fetched and m_kFireBall stays null. Tick checks for that.
+    /// With no table entry, no view is fetched and m_kFireBall stays null. Tick and Dispose check for that.
     /// </summary>
     public void Awake(int _charType, Vector3 _posiion, Vector3 _right)
     {

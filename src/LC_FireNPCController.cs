@@ -12,16 +12,16 @@ public class LC_FireNPCControllerAwakeSystem : AAwake<LC_FireNPCController, Tran
     }
 }
 [ObjectEventSystem]
-public class LC_FireNPCControllerFixedUpdateSystem : AFixedUpdate<LC_FireNPCController>
+public class LC_FireNPCControllerUpdateSystem : AUpdate<LC_FireNPCController>
 {
-    public override void FixedUpdate(LC_FireNPCController self)
+    public override void Update(LC_FireNPCController self)
     {
-        self.FixedUpdate();
+        self.Update();
     }
 }
 
 /// <summary>
-/// The launcher reads the pointer each fixed step, aims on press and drag, and fires on release.
+/// The launcher reads the pointer each frame, aims on press and drag, and fires on release.
 /// </summary>
 public class LC_FireNPCController : LogicObject
 {
@@ -46,9 +46,9 @@ public class LC_FireNPCController : LogicObject
         RefreshNewBall();
     }
     /// <summary>
-    /// Fixeds the update.
+    /// Reads the pointer every frame, as a press or release lasts one frame.
     /// </summary>
-    public void FixedUpdate()
+    public void Update()
     {
         var style = (GameStylesShoot)GameStylesManager.Instance.CurrentGameStyles;
         if (style.m_kGamePause)

@@ -195,10 +195,12 @@ public class Localization : ScheduleItemBase
         }
     }
 
-    public void UnRegister(string LanId)
+    public void UnRegister(string LanId, LocalizedBase label)
     {
-        registerTextMap.Remove(LanId);
-        registerImageMap.Remove(LanId);
+        if (registerTextMap.ContainsKey(LanId))
+            registerTextMap[LanId].Remove(label);
+        if (registerImageMap.ContainsKey(LanId))
+            registerImageMap[LanId].Remove(label as LocalizedImage);
     }
 
     public string GetText(string LanId)

@@ -18,6 +18,6 @@ public class LocalizedBase : MonoBehaviour
 
     void OnDestroy()
     {
-        Localization.Instance.UnRegister(languageId);
+        Localization.Instance.UnRegister(languageId, this);
     }
 }

@@ -50,6 +50,6 @@ public class LocalizedImage : LocalizedBase
 
     void OnDestroy()
     {
-        Localization.Instance.UnRegister(languageId);
+        Localization.Instance.UnRegister(languageId, this);
     }
 }

@@ -104,6 +104,38 @@ public class AdsTests
     }
 
     [Fact]
+    public void VideoWithANegativeCloseDelayCanBeClosedOnlyWhenTheCountdownEnds()
+    {
+        var ui = Field<BelriniaAdsUI>(Ads, "belriniaAdsUI");
+        string video = Ads.rewardAdsItems[0].sourceFilePath;
+        ui.PlayFullScreenVideo(video, 2, 0);
+        ui.PlayFullScreenVideo(video, 2, -1);
+        Seconds(1);
+        Assert.False(Shown("FullScreen/Close"));
+        Seconds(1.1f);
+        Assert.True(Shown("FullScreen/Close"));
+        ui.FullScreenClose();
+    }
+
+    [Fact]
+    public void GameSoundMutedByTwoFullScreenAdsGetsItsVolumeBack()
+    {
+        var sound = new GameObject("Sound").AddComponent<AudioSource>();
+        sound.clip = Resources.Load<AudioClip>("GameAssets/Audio/themeA");
+        sound.loop = true;
+        sound.volume = 0.6f;
+        sound.Play();
+        Ads.ShowInsert();
+        Seconds(0.04f);
+        Assert.Equal(0, sound.volume);
+        Ads.ShowReward();
+        Seconds(0.04f);
+        Ads.CloseReward();
+        UnityEngine.Object.Destroy(sound.gameObject);
+        Assert.Equal(0.6f, sound.volume);
+    }
+
+    [Fact]
     public void IconIsPlacedByPositionInsideTheCanvas()
     {
         Ads.ShowIcon(BelriniaAdsIconPosition.TopRight);

@@ -49,6 +49,19 @@ public class LocalizationTests : System.IDisposable
     }
 
     [Fact]
+    public void DestroyingOneLabelKeepsTheOthersOfItsIdFollowingTheLanguage()
+    {
+        Text kept = Label<Text, LocalizedTextUI>("play_level");
+        Text gone = Label<Text, LocalizedTextUI>("play_level");
+        Object.Destroy(gone.gameObject);
+        Seconds(0.02f);
+        Localization.Instance.Language = Localization.LanguageType.Chinese;
+        Assert.Equal("关卡", kept.text);
+        Assert.Equal("Level", gone.text);
+        Object.Destroy(kept.gameObject);
+    }
+
+    [Fact]
     public void ArabicIsShapedForDisplayAndKeptAsSource()
     {
         Assert.Equal("حسنا", Localization.LocalizedText("حسنا"));
@@ -76,5 +89,6 @@ public class LocalizationTests : System.IDisposable
     {
         Assert.Equal("hello  \uFEE2\uFEE0\uFEB3", ArabicFixer.Fix("hello سلم", false));
         Assert.Equal("ok bye ", ArabicFixer.Fix("ok bye", false));
+        Assert.Equal("ok  bye ", ArabicFixer.Fix("ok  bye", false));
     }
 }

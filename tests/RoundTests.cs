@@ -210,6 +210,15 @@ public class RoundTests
     }
 
     [Fact]
+    public void FireBallOfATypeNotInTheTableHasNoViewAndIsDisposed()
+    {
+        var ball = ComponentFactory.Instance.Create<LC_FireBallController, int, Vector3, Vector3>(7, FirePoint, Vector3.right);
+        Assert.Null(ball.m_kFireBall);
+        ball.Dispose();
+        Assert.True(ball.Disposed);
+    }
+
+    [Fact]
     public void ShooterAimsAtThePointerMarksTheHitAndFiresOnRelease()
     {
         List<LC_BallContrller> chain = NewRound(1, 2, 1, 2, 1, 2);

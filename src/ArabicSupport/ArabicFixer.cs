@@ -9,7 +9,7 @@ namespace ArabicSupport {
         /// <summary>
         /// With rtl false, the input is split on spaces. A word whose middle character has a
         /// lowercase form is kept as is, and runs of other words are fixed together. An empty word,
-        /// as from two spaces in a row, makes the index throw.
+        /// as from two spaces in a row, joins the run.
         /// </summary>
         static public string Fix(string str, bool rtl) {
             if (rtl) {
@@ -20,7 +20,7 @@ namespace ArabicSupport {
 
             string tempLTRstring = string.Empty;
             foreach (string item in stringArray ) {
-                if (char.IsLower(item.ToLower()[item.Length / 2])) {
+                if (item.Length > 0 && char.IsLower(item.ToLower()[item.Length / 2])) {
                     // Words keep their input order, and the result ends with a space whenever the
                     // last word was kept as is.
                     result = result + Fix(tempLTRstring) + item + " ";
@@ -43,10 +43,10 @@ namespace ArabicSupport {
             ArabicFixerTool.showTashkeel = showTashkeel;
             ArabicFixerTool.useHinduNumbers = useHinduNumbers;
             
-			// A bare "\n" becomes Environment.NewLine first, so each line is fixed on its own and
+			// Every line break becomes Environment.NewLine first, so each line is fixed on its own and
 			// the lines are rejoined in order.
 			if (str.Contains("\n")){
-                str = str.Replace("\n", Environment.NewLine);
+                str = str.Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
             }
 
             if (str.Contains(Environment.NewLine)) {
