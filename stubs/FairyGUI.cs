@@ -1,4 +1,4 @@
-// Stands in for the FairyGUI library: GameStateMachineComponent.cs names the namespace and calls nothing in it.
+// Stands in for the FairyGUI library: GameStateMachineComponentSystems.cs names the namespace and calls nothing in it.
 namespace FairyGUI
 {
 }
