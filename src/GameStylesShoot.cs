@@ -126,9 +126,9 @@ public class GameStylesShoot : GameStylesBase
 	{
 		base.GameStart();
 		RestGameData();
-		int num = UnityEngine.Random.Range(1, 11);
-		string text = "Map" + num;
-		m_kSpriteRendererBg.sprite = Resources.Load<Sprite>("GameAssets/Textures/RGB32/ditu_" + num);
+		int mapIndex = UnityEngine.Random.Range(1, 11);
+		string mapName = "Map" + mapIndex;
+		m_kSpriteRendererBg.sprite = Resources.Load<Sprite>("GameAssets/Textures/RGB32/ditu_" + mapIndex);
 		if (m_kBgSkin == Skin.Normal)
 		{
 			m_kGameBg.sprite = Resources.Load<Sprite>("GameAssets/Textures/RGB32/beijing");
@@ -137,14 +137,14 @@ public class GameStylesShoot : GameStylesBase
 		{
 			m_kGameBg.sprite = Resources.Load<Sprite>("GameAssets/Textures/RGB32/beijing_1");
 		}
-		m_kMapConfig = Resources.Load<MapConfig>(text);
+		m_kMapConfig = Resources.Load<MapConfig>(mapName);
 		m_kMapConfig.InitRunningConfg();
 		fireNPC = ASingleton<ComponentFactory>.Instance.Create<LC_FireNPCController, Transform, Vector3>(World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, m_kMapConfig.FirePoint);
 		m_kGfYuJing.transform.position = m_kMapConfig.EndPoint;
 		AMonoSingleton<App>.Instance.StartCoroutine(StartGameSpeedUp());
 		World.Scene.GetComponent<AudioManagerComponent>().PlayAudio(AudioChannel.AudioChannelType.FightSound, "GameAssets/Audio/path_initialization");
-		string[] array = new string[3] { "themeA", "themeB", "themeC" };
-		World.Scene.GetComponent<AudioManagerComponent>().PlayAudio(AudioChannel.AudioChannelType.BGM, "GameAssets/Audio/" + array[UnityEngine.Random.Range(0, 3)], true);
+		string[] themes = { "themeA", "themeB", "themeC" };
+		World.Scene.GetComponent<AudioManagerComponent>().PlayAudio(AudioChannel.AudioChannelType.BGM, "GameAssets/Audio/" + themes[UnityEngine.Random.Range(0, 3)], true);
 	}
 
 	public override void GameOver()
@@ -179,7 +179,7 @@ public class GameStylesShoot : GameStylesBase
 		FallbackQueue.Clear();
 		// Starts at the fast speed so the chain rolls onto the path quickly; StartGameSpeedUp
 		// drops it to normal after 1.5 seconds.
-		mAttackSpeed = 20f;
+		mAttackSpeed = SpeedUp;
 		mAttackState = 1;
 		m_kGameOverType = GameOverType.None;
 		CouncilGrade = 0;
@@ -260,32 +260,32 @@ public class GameStylesShoot : GameStylesBase
 		// With no segment at all, a single ball is created to start the chain.
 		if (mSnakeSegment.Count == 0)
 		{
-			LC_BallContrller item = ASingleton<ComponentFactory>.Instance.Create<LC_BallContrller, int>(Normalrandom());
-			mSnakeSegment.Add(item);
+			LC_BallContrller first = ASingleton<ComponentFactory>.Instance.Create<LC_BallContrller, int>(Normalrandom());
+			mSnakeSegment.Add(first);
 			return;
 		}
-		LC_BallContrller lC_BallContrller = mSnakeSegment[0];
+		LC_BallContrller ball = mSnakeSegment[0];
 		// Once the rearmost ball has left the entry hole a new ball is prepended one step behind
 		// it, so the chain keeps feeding in.
-		if (lC_BallContrller.IsNotHoleExit())
+		if (ball.IsNotHoleExit())
 		{
-			LC_BallContrller lC_BallContrller2 = ASingleton<ComponentFactory>.Instance.Create<LC_BallContrller, int>(Normalrandom());
-			lC_BallContrller2.processIndex = lC_BallContrller.processIndex - 1f;
-			lC_BallContrller2.Next = lC_BallContrller;
-			lC_BallContrller.Pre = lC_BallContrller2;
-			mSnakeSegment[0] = lC_BallContrller2;
-			lC_BallContrller = lC_BallContrller2;
+			LC_BallContrller newBall = ASingleton<ComponentFactory>.Instance.Create<LC_BallContrller, int>(Normalrandom());
+			newBall.processIndex = ball.processIndex - 1f;
+			newBall.Next = ball;
+			ball.Pre = newBall;
+			mSnakeSegment[0] = newBall;
+			ball = newBall;
 		}
-		lC_BallContrller.processIndex += Time.deltaTime * mAttackSpeed;
+		ball.processIndex += Time.deltaTime * mAttackSpeed;
 		// Pushes every following ball forward so neighbours stay at least one path step apart;
 		// only the rearmost ball is moved by speed directly.
-		while (lC_BallContrller.Next != null)
+		while (ball.Next != null)
 		{
-			if (lC_BallContrller.Next.processIndex < lC_BallContrller.processIndex + 1f)
+			if (ball.Next.processIndex < ball.processIndex + 1f)
 			{
-				lC_BallContrller.Next.processIndex = lC_BallContrller.processIndex + 1f;
+				ball.Next.processIndex = ball.processIndex + 1f;
 			}
-			lC_BallContrller = lC_BallContrller.Next;
+			ball = ball.Next;
 		}
 	}
 
@@ -296,14 +296,14 @@ public class GameStylesShoot : GameStylesBase
 		{
 			return;
 		}
-		LC_BallContrller lC_BallContrller = mSnakeSegment[count - 1];
+		LC_BallContrller frontSegment = mSnakeSegment[count - 1];
 		float offsetpro;
 		// offsetpro is also used for the warning effect below, which is shown while the tail is
 		// within 8 units of the end point.
-		if (lC_BallContrller.Tail.IsArriveFailurePoint(out offsetpro))
+		if (frontSegment.Tail.IsArriveFailurePoint(out offsetpro))
 		{
 			// Setting state to -1 makes UpdateLogic end the round as Over on its next call.
-			mAttackSpeed = 20f;
+			mAttackSpeed = SpeedUp;
 			mAttackState = -1;
 			AMonoSingleton<App>.Instance.StartCoroutine(RestAttack());
 		}
@@ -314,14 +314,14 @@ public class GameStylesShoot : GameStylesBase
 	{
 		yield return new WaitForSeconds(1.5f);
 		m_kStartProduceItem = true;
-		mAttackSpeed = 1.8f;
+		mAttackSpeed = NormalSpeed;
 		mAttackState = 1;
 	}
 
 	private IEnumerator RestAttack()
 	{
 		yield return new WaitForSeconds(2f);
-		mAttackSpeed = 1.8f;
+		mAttackSpeed = NormalSpeed;
 		mAttackState = 1;
 	}
 
@@ -329,105 +329,94 @@ public class GameStylesShoot : GameStylesBase
 	{
 		// Walks backwards so RemoveAt on the current entry leaves earlier indices valid; every hit
 		// is removed whether or not it was resolved.
-		for (int num = hitBalls.Count - 1; num >= 0; num--)
+		for (int hitIndex = hitBalls.Count - 1; hitIndex >= 0; hitIndex--)
 		{
-			LC_BallContrller lC_BallContrller = null;
-			int num2 = 0;
+			LC_BallContrller target = null;
+			int positionInSegment = 0;
 			int mSnakeSegmentIndex = 0;
-			for (int num3 = mSnakeSegment.Count - 1; num3 >= 0; num3--)
+			for (int segmentIndex = mSnakeSegment.Count - 1; segmentIndex >= 0; segmentIndex--)
 			{
-				if (lC_BallContrller != null)
+				if (target != null)
 				{
 					break;
 				}
-				// num2 ends as the 1-based position of the hit ball in its segment; 1 means the
-				// segment head was hit.
-				num2 = 0;
-				LC_BallContrller lC_BallContrller2 = mSnakeSegment[num3];
+				// positionInSegment ends as the 1-based position of the hit ball in its segment; 1
+				// means the segment head was hit.
+				positionInSegment = 0;
+				LC_BallContrller ball = mSnakeSegment[segmentIndex];
 				do
 				{
-					num2++;
-					if (lC_BallContrller2.m_kBall == hitBalls[num]._ball)
+					positionInSegment++;
+					if (ball.m_kBall == hitBalls[hitIndex]._ball)
 					{
-						lC_BallContrller = lC_BallContrller2;
-						mSnakeSegmentIndex = num3;
+						target = ball;
+						mSnakeSegmentIndex = segmentIndex;
 						break;
 					}
-					lC_BallContrller2 = lC_BallContrller2.Next;
+					ball = ball.Next;
 				}
-				while (lC_BallContrller2 != null);
+				while (ball != null);
 			}
-			LC_FireBallController lC_FireBallController = null;
-			for (int num4 = mActiveBallQueue.Count - 1; num4 >= 0; num4--)
+			LC_FireBallController fireBall = null;
+			for (int i = mActiveBallQueue.Count - 1; i >= 0; i--)
 			{
-				if (mActiveBallQueue[num4].m_kFireBall == hitBalls[num]._fireBall)
+				if (mActiveBallQueue[i].m_kFireBall == hitBalls[hitIndex]._fireBall)
 				{
-					lC_FireBallController = mActiveBallQueue[num4];
+					fireBall = mActiveBallQueue[i];
 					break;
 				}
 			}
-			if (lC_FireBallController != null && lC_BallContrller != null)
+			if (fireBall != null && target != null)
 			{
-				LC_BallContrller lC_BallContrller3 = ASingleton<ComponentFactory>.Instance.Create<LC_BallContrller, int>((int)lC_FireBallController.m_eLogicalObjectType);
-				double num5 = 0.0;
-				bool flag = true;
-				GameStylesShoot gameStylesShoot = ASingleton<GameStylesManager>.Instance.CurrentGameStyles as GameStylesShoot;
-				Vector3 point = gameStylesShoot.m_kMapConfig.GetPoint(lC_BallContrller.processIndex + 1f);
+				LC_BallContrller newBall = ASingleton<ComponentFactory>.Instance.Create<LC_BallContrller, int>((int)fireBall.m_eLogicalObjectType);
+				Vector3 point = m_kMapConfig.GetPoint(target.processIndex + 1f);
 				// The angle at the hit ball between the fired ball and the next path point decides
 				// the side: over 90 degrees inserts behind the hit ball, otherwise in front.
-				num5 = Angle(lC_BallContrller.getPosition(), lC_FireBallController.m_kVector3position, point);
-				if (num5 > 90.0)
+				bool insertBehind = Angle(target.getPosition(), fireBall.m_kVector3position, point) > 90.0;
+				if (insertBehind)
 				{
-					flag = true;
-				}
-				else
-				{
-					flag = false;
-				}
-				if (flag)
-				{
-					LC_BallContrller pre = lC_BallContrller.Pre;
-					lC_BallContrller.Pre = lC_BallContrller3;
-					lC_BallContrller3.Pre = pre;
-					lC_BallContrller3.Next = lC_BallContrller;
+					LC_BallContrller pre = target.Pre;
+					target.Pre = newBall;
+					newBall.Pre = pre;
+					newBall.Next = target;
 					if (pre != null)
 					{
-						pre.Next = lC_BallContrller3;
+						pre.Next = newBall;
 					}
 					// When inserting before a head, the new ball takes a step behind it; elsewhere
 					// it takes the hit ball's index and UpdateBallAndBallDistance pushes the rest
 					// forward.
-					if (num2 == 1)
+					if (positionInSegment == 1)
 					{
-						lC_BallContrller3.processIndex = lC_BallContrller.processIndex - 1f;
+						newBall.processIndex = target.processIndex - 1f;
 					}
 					else
 					{
-						lC_BallContrller3.processIndex = lC_BallContrller.processIndex;
+						newBall.processIndex = target.processIndex;
 					}
 				}
 				else
 				{
-					LC_BallContrller next = lC_BallContrller.Next;
-					lC_BallContrller.Next = lC_BallContrller3;
-					lC_BallContrller3.Pre = lC_BallContrller;
-					lC_BallContrller3.Next = next;
+					LC_BallContrller next = target.Next;
+					target.Next = newBall;
+					newBall.Pre = target;
+					newBall.Next = next;
 					if (next != null)
 					{
-						next.Pre = lC_BallContrller3;
+						next.Pre = newBall;
 					}
-					lC_BallContrller3.processIndex = lC_BallContrller.processIndex + 1f;
+					newBall.processIndex = target.processIndex + 1f;
 				}
-				EliminateQueue.Add(lC_BallContrller3);
-				mActiveBallQueue.Remove(lC_FireBallController);
-				OnBomb(lC_FireBallController);
-				if (flag)
+				EliminateQueue.Add(newBall);
+				mActiveBallQueue.Remove(fireBall);
+				OnBomb(fireBall);
+				if (insertBehind)
 				{
-					if (num2 == 1)
+					if (positionInSegment == 1)
 					{
 						// A new ball inserted before the head becomes the segment head, so the
 						// list entry must point to it.
-						mSnakeSegment[mSnakeSegmentIndex] = lC_BallContrller3;
+						mSnakeSegment[mSnakeSegmentIndex] = newBall;
 					}
 					UpdateBallAndBallDistance(mSnakeSegment[mSnakeSegmentIndex], true);
 				}
@@ -437,52 +426,49 @@ public class GameStylesShoot : GameStylesBase
 				}
 				World.Scene.GetComponent<AudioManagerComponent>().PlayAudio(AudioChannel.AudioChannelType.FightSound, "GameAssets/Audio/shot01");
 			}
-			hitBalls.RemoveAt(num);
+			hitBalls.RemoveAt(hitIndex);
 		}
 	}
 
 	public static double Angle(Vector3 cen, Vector3 first, Vector3 second)
 	{
-		double num = first.x - cen.x;
-		double num2 = first.y - cen.y;
-		double num3 = second.x - cen.x;
-		double num4 = second.y - cen.y;
-		double num5 = num * num3 + num2 * num4;
-		double num6 = Math.Sqrt(num * num + num2 * num2);
-		double num7 = Math.Sqrt(num3 * num3 + num4 * num4);
-		double d = num5 / (num6 * num7);
-		return Math.Acos(d) * 180.0 / Mathf.PI;
+		double ax = first.x - cen.x;
+		double ay = first.y - cen.y;
+		double bx = second.x - cen.x;
+		double by = second.y - cen.y;
+		double dot = ax * bx + ay * by;
+		double lengthA = Math.Sqrt(ax * ax + ay * ay);
+		double lengthB = Math.Sqrt(bx * bx + by * by);
+		double cos = dot / (lengthA * lengthB);
+		return Math.Acos(cos) * 180.0 / Mathf.PI;
 	}
 
 	public void FireBallCross(FireBall _fireBall, Ball _ball)
 	{
-		HitBall item = default(HitBall);
-		item._ball = _ball;
-		item._fireBall = _fireBall;
-		hitBalls.Add(item);
+		hitBalls.Add(new HitBall { _ball = _ball, _fireBall = _fireBall });
 	}
 
 	private IEnumerator SlowDown()
 	{
-		mAttackSpeed = 0.5f;
+		mAttackSpeed = SpeedCut;
 		yield return new WaitForSeconds(5f);
-		mAttackSpeed = 1.8f;
+		mAttackSpeed = NormalSpeed;
 	}
 
 	private void CheckEliminate()
 	{
-		bool flag = false;
-		Vector3 zero = Vector3.zero;
-		for (int num = EliminateQueue.Count - 1; num >= 0; num--)
+		bool eliminated = false;
+		Vector3 comboPosition = Vector3.zero;
+		for (int i = EliminateQueue.Count - 1; i >= 0; i--)
 		{
-			LC_BallContrller lC_BallContrller = EliminateQueue[num];
+			LC_BallContrller ball = EliminateQueue[i];
 			LC_BallContrller targetLogicBall;
 			LC_BallContrller targetLogicBallPre;
 			LC_BallContrller ballContrllerBomb;
-			int num2 = lC_BallContrller.TheSameColorQueue(out targetLogicBall, out targetLogicBallPre, out ballContrllerBomb);
-			if (num2 >= 3)
+			int sameColorCount = ball.TheSameColorQueue(out targetLogicBall, out targetLogicBallPre, out ballContrllerBomb);
+			if (sameColorCount >= 3)
 			{
-				flag = true;
+				eliminated = true;
 				targetLogicBallPre.IsNextDelete = true;
 				do
 				{
@@ -494,28 +480,28 @@ public class GameStylesShoot : GameStylesBase
 				// segments.
 				if (ballContrllerBomb != null)
 				{
-					for (int num3 = mSnakeSegment.Count - 1; num3 >= 0; num3--)
+					for (int segmentIndex = mSnakeSegment.Count - 1; segmentIndex >= 0; segmentIndex--)
 					{
-						for (LC_BallContrller lC_BallContrller2 = mSnakeSegment[num3]; lC_BallContrller2 != null; lC_BallContrller2 = lC_BallContrller2.Next)
+						for (LC_BallContrller other = mSnakeSegment[segmentIndex]; other != null; other = other.Next)
 						{
-							float num4 = Vector3.Distance(lC_BallContrller2.getPosition(), ballContrllerBomb.getPosition());
-							if (num4 < 2f)
+							float distance = Vector3.Distance(other.getPosition(), ballContrllerBomb.getPosition());
+							if (distance < 2f)
 							{
-								lC_BallContrller2.IsNextDelete = true;
+								other.IsNextDelete = true;
 							}
 						}
 					}
 				}
-				AddGrade(num2 - 1, EliminateType.Ordinary);
+				AddGrade(sameColorCount - 1, EliminateType.Ordinary);
 				// A match made by a ball that rolled back to close a gap counts as a combo; any
 				// other match resets the combo count.
-				if (comboBallContrller.Contains(lC_BallContrller))
+				if (comboBallContrller.Contains(ball))
 				{
 					TotleComboTime++;
 					comboTime++;
 					ASingleton<UI_Manager>.Instance.Execute<UI_PlayController>("Comb", comboTime);
 					AddGrade(comboTime, EliminateType.Combo);
-					comboBallContrller.Remove(lC_BallContrller);
+					comboBallContrller.Remove(ball);
 				}
 				else
 				{
@@ -527,105 +513,105 @@ public class GameStylesShoot : GameStylesBase
 			}
 			if (comboTime == 3)
 			{
-				zero = lC_BallContrller.getPosition();
+				comboPosition = ball.getPosition();
 			}
 		}
 		EliminateQueue.Clear();
-		if (!flag)
+		if (!eliminated)
 		{
 			return;
 		}
 		// Second pass: unlinks and disposes marked balls, and splits each segment into the
 		// surviving runs between them.
-		for (int num5 = mSnakeSegment.Count - 1; num5 >= 0; num5--)
+		for (int segmentIndex = mSnakeSegment.Count - 1; segmentIndex >= 0; segmentIndex--)
 		{
-			LC_BallContrller lC_BallContrller3 = mSnakeSegment[num5];
-			List<LC_BallContrller> list = new List<LC_BallContrller>();
-			LC_BallContrller head = lC_BallContrller3.Head;
-			LC_BallContrller tail = lC_BallContrller3.Tail;
-			bool flag2 = false;
+			LC_BallContrller ball = mSnakeSegment[segmentIndex];
+			List<LC_BallContrller> runs = new List<LC_BallContrller>();
+			LC_BallContrller head = ball.Head;
+			LC_BallContrller tail = ball.Tail;
+			bool anyDeleted = false;
 			LogicObject.LogicalObjectType logicalObjectType = LogicObject.LogicalObjectType.None;
-			bool flag3 = true;
+			bool startsRun = true;
 			do
 			{
-				// flag3 makes the first surviving ball after each deleted stretch start a new run
-				// in list.
-				if (!lC_BallContrller3.IsNextDelete && flag3)
+				// startsRun makes the first surviving ball after each deleted stretch start a new
+				// entry in runs.
+				if (!ball.IsNextDelete && startsRun)
 				{
-					list.Add(lC_BallContrller3);
-					flag3 = false;
+					runs.Add(ball);
+					startsRun = false;
 				}
-				if (lC_BallContrller3.IsNextDelete)
+				if (ball.IsNextDelete)
 				{
-					flag3 = true;
+					startsRun = true;
 					if (logicalObjectType == LogicObject.LogicalObjectType.None)
 					{
-						logicalObjectType = lC_BallContrller3.m_eLogicalObjectType;
+						logicalObjectType = ball.m_eLogicalObjectType;
 					}
-					flag2 = true;
-					if (lC_BallContrller3.Pre != null)
+					anyDeleted = true;
+					if (ball.Pre != null)
 					{
-						lC_BallContrller3.Pre.Next = null;
+						ball.Pre.Next = null;
 					}
-					if (lC_BallContrller3.Next != null)
+					if (ball.Next != null)
 					{
-						lC_BallContrller3.Next.Pre = null;
+						ball.Next.Pre = null;
 					}
-					if (head == lC_BallContrller3)
+					if (head == ball)
 					{
 						head = null;
 					}
-					if (tail == lC_BallContrller3)
+					if (tail == ball)
 					{
 						tail = null;
 					}
 					if (comboTime == 1)
 					{
-						if (lC_BallContrller3.m_eLogicalObjectType == LogicObject.LogicalObjectType.Blue)
+						if (ball.m_eLogicalObjectType == LogicObject.LogicalObjectType.Blue)
 						{
-							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_blue_01", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, lC_BallContrller3.getPosition());
+							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_blue_01", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, ball.getPosition());
 						}
-						else if (lC_BallContrller3.m_eLogicalObjectType == LogicObject.LogicalObjectType.Red)
+						else if (ball.m_eLogicalObjectType == LogicObject.LogicalObjectType.Red)
 						{
-							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_red_01", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, lC_BallContrller3.getPosition());
+							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_red_01", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, ball.getPosition());
 						}
-						else if (lC_BallContrller3.m_eLogicalObjectType == LogicObject.LogicalObjectType.Yellow)
+						else if (ball.m_eLogicalObjectType == LogicObject.LogicalObjectType.Yellow)
 						{
-							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_yellow_01", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, lC_BallContrller3.getPosition());
+							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_yellow_01", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, ball.getPosition());
 						}
 					}
 					else if (comboTime == 2)
 					{
-						if (lC_BallContrller3.m_eLogicalObjectType == LogicObject.LogicalObjectType.Blue)
+						if (ball.m_eLogicalObjectType == LogicObject.LogicalObjectType.Blue)
 						{
-							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_hit_blue_01", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, lC_BallContrller3.getPosition());
+							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_hit_blue_01", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, ball.getPosition());
 						}
-						else if (lC_BallContrller3.m_eLogicalObjectType == LogicObject.LogicalObjectType.Red)
+						else if (ball.m_eLogicalObjectType == LogicObject.LogicalObjectType.Red)
 						{
-							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_hit_red_01", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, lC_BallContrller3.getPosition());
+							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_hit_red_01", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, ball.getPosition());
 						}
-						else if (lC_BallContrller3.m_eLogicalObjectType == LogicObject.LogicalObjectType.Yellow)
+						else if (ball.m_eLogicalObjectType == LogicObject.LogicalObjectType.Yellow)
 						{
-							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_hit_yellow_01", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, lC_BallContrller3.getPosition());
+							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_hit_yellow_01", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, ball.getPosition());
 						}
 					}
 					else if (comboTime == 3)
 					{
-						World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_hit_super_01", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, zero);
+						World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_hit_super_01", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, comboPosition);
 					}
-					if (lC_BallContrller3.m_eLogicalObjectType == LogicObject.LogicalObjectType.Blue)
+					if (ball.m_eLogicalObjectType == LogicObject.LogicalObjectType.Blue)
 					{
-						World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_blue_02", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, lC_BallContrller3.getPosition());
+						World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_blue_02", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, ball.getPosition());
 					}
-					else if (lC_BallContrller3.m_eLogicalObjectType == LogicObject.LogicalObjectType.Red)
+					else if (ball.m_eLogicalObjectType == LogicObject.LogicalObjectType.Red)
 					{
-						World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_red_02", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, lC_BallContrller3.getPosition());
+						World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_red_02", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, ball.getPosition());
 					}
-					else if (lC_BallContrller3.m_eLogicalObjectType == LogicObject.LogicalObjectType.Yellow)
+					else if (ball.m_eLogicalObjectType == LogicObject.LogicalObjectType.Yellow)
 					{
-						World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_yellow_02", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, lC_BallContrller3.getPosition());
+						World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_yellow_02", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, ball.getPosition());
 					}
-					else if (lC_BallContrller3.m_eLogicalObjectType == LogicObject.LogicalObjectType.SlowDown)
+					else if (ball.m_eLogicalObjectType == LogicObject.LogicalObjectType.SlowDown)
 					{
 						// A new slow-down replaces the running one, so its full five seconds count.
 						if (mSlowDown != null)
@@ -635,113 +621,112 @@ public class GameStylesShoot : GameStylesBase
 						mSlowDown = AMonoSingleton<App>.Instance.StartCoroutine(SlowDown());
 						World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_prop_time_02", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform);
 					}
-					else if (lC_BallContrller3.m_eLogicalObjectType == LogicObject.LogicalObjectType.Colorful)
+					else if (ball.m_eLogicalObjectType == LogicObject.LogicalObjectType.Colorful)
 					{
 						if (logicalObjectType == LogicObject.LogicalObjectType.Blue)
 						{
-							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_blue_02", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, lC_BallContrller3.getPosition());
+							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_blue_02", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, ball.getPosition());
 						}
 						else if (logicalObjectType == LogicObject.LogicalObjectType.Red)
 						{
-							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_red_02", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, lC_BallContrller3.getPosition());
+							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_red_02", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, ball.getPosition());
 						}
 						else if (logicalObjectType == LogicObject.LogicalObjectType.Yellow)
 						{
-							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_yellow_02", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, lC_BallContrller3.getPosition());
+							World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_Highlight_yellow_02", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, ball.getPosition());
 						}
 					}
-					else if (lC_BallContrller3.m_eLogicalObjectType == LogicObject.LogicalObjectType.Bomb)
+					else if (ball.m_eLogicalObjectType == LogicObject.LogicalObjectType.Bomb)
 					{
 						World.Scene.GetComponent<AudioManagerComponent>().PlayAudio(AudioChannel.AudioChannelType.FightSound, "GameAssets/Audio/bomb_explosion");
-						World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_prop_bomb_02", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, lC_BallContrller3.getPosition());
+						World.Scene.GetComponent<GfxManagerComponent>().PlayGfx("GameAssets/Gfx/effects/effects_prop_bomb_02", World.Scene.GetComponent<WorldManagerComponent>().m_kActorNode.transform, ball.getPosition());
 					}
-					lC_BallContrller3.Dispose();
+					ball.Dispose();
 				}
-				lC_BallContrller3 = lC_BallContrller3.Next;
+				ball = ball.Next;
 			}
-			while (lC_BallContrller3 != null);
-			if (!flag2)
+			while (ball != null);
+			if (!anyDeleted)
 			{
 				continue;
 			}
 			// If nothing survived, the segment's slot is removed once neighbours have been
 			// checked.
-			bool flag4 = list.Count == 0;
+			bool noneSurvived = runs.Count == 0;
 			LC_BallContrller targetBallContrller = null;
 			// When a segment's own head or tail was deleted, the neighbouring segment heads are
 			// added temporarily so gaps across segments can be checked for matching colours.
-			if (head == null && num5 > 0)
+			if (head == null && segmentIndex > 0)
 			{
-				list.Insert(0, mSnakeSegment[num5 - 1].Head);
+				runs.Insert(0, mSnakeSegment[segmentIndex - 1].Head);
 			}
-			if (tail == null && num5 + 1 <= mSnakeSegment.Count - 1)
+			if (tail == null && segmentIndex + 1 <= mSnakeSegment.Count - 1)
 			{
-				list.Add(mSnakeSegment[num5 + 1].Head);
+				runs.Add(mSnakeSegment[segmentIndex + 1].Head);
 			}
-			for (int num6 = 0; num6 < list.Count; num6++)
+			for (int i = 0; i < runs.Count; i++)
 			{
-				targetBallContrller = list[num6].Tail;
-				int num7 = num6 + 1;
-				if (targetBallContrller == null || num7 >= list.Count)
+				targetBallContrller = runs[i].Tail;
+				int nextIndex = i + 1;
+				if (targetBallContrller == null || nextIndex >= runs.Count)
 				{
 					continue;
 				}
-				LC_BallContrller lC_BallContrller4 = null;
-				lC_BallContrller4 = list[num7].Head;
+				LC_BallContrller nextHead = runs[nextIndex].Head;
 				// When the colours on both sides of a gap match, the front piece is queued to roll
 				// back toward the rear piece and flagged as a possible combo.
-				if (lC_BallContrller4 != null && targetBallContrller.m_eLogicalObjectType == lC_BallContrller4.m_eLogicalObjectType)
+				if (nextHead != null && targetBallContrller.m_eLogicalObjectType == nextHead.m_eLogicalObjectType)
 				{
-					lC_BallContrller4.BallTowards = targetBallContrller;
-					FallbackQueue.Add(lC_BallContrller4);
-					comboBallContrller.Add(lC_BallContrller4);
+					nextHead.BallTowards = targetBallContrller;
+					FallbackQueue.Add(nextHead);
+					comboBallContrller.Add(nextHead);
 				}
 			}
-			if (head == null && num5 > 0)
+			if (head == null && segmentIndex > 0)
 			{
-				list.Remove(mSnakeSegment[num5 - 1].Head);
+				runs.Remove(mSnakeSegment[segmentIndex - 1].Head);
 			}
-			if (tail == null && num5 + 1 <= mSnakeSegment.Count - 1)
+			if (tail == null && segmentIndex + 1 <= mSnakeSegment.Count - 1)
 			{
-				list.Remove(mSnakeSegment[num5 + 1].Head);
+				runs.Remove(mSnakeSegment[segmentIndex + 1].Head);
 			}
 			// The first surviving run replaces this segment's slot and the others are inserted
-			// after it, keeping list order along the path.
-			for (int num8 = 0; num8 < list.Count; num8++)
+			// after it, keeping their order along the path.
+			for (int i = 0; i < runs.Count; i++)
 			{
-				if (num8 == 0)
+				if (i == 0)
 				{
-					mSnakeSegment[num5] = list[num8];
+					mSnakeSegment[segmentIndex] = runs[i];
 				}
 				else
 				{
-					mSnakeSegment.Insert(num5 + num8, list[num8]);
+					mSnakeSegment.Insert(segmentIndex + i, runs[i]);
 				}
 			}
-			if (flag4)
+			if (noneSurvived)
 			{
-				mSnakeSegment.RemoveAt(num5);
+				mSnakeSegment.RemoveAt(segmentIndex);
 			}
 		}
 	}
 
 	private void CheckSnakeConnect()
 	{
-		int num = mSnakeSegment.Count;
+		int index = mSnakeSegment.Count;
 		// Goes from the front segment backwards; when a segment's tail reaches the next segment's
 		// head, they are linked and the front entry removed.
-		while (num-- > 1)
+		while (index-- > 1)
 		{
-			LC_BallContrller lC_BallContrller = mSnakeSegment[num];
-			LC_BallContrller lC_BallContrller2 = mSnakeSegment[num - 1];
-			LC_BallContrller tail = lC_BallContrller2.Tail;
-			if (tail.processIndex + 1f >= lC_BallContrller.processIndex)
+			LC_BallContrller front = mSnakeSegment[index];
+			LC_BallContrller rear = mSnakeSegment[index - 1];
+			LC_BallContrller tail = rear.Tail;
+			if (tail.processIndex + 1f >= front.processIndex)
 			{
-				lC_BallContrller.processIndex = tail.processIndex + 1f;
-				UpdateBallAndBallDistance(lC_BallContrller);
-				tail.Next = lC_BallContrller;
-				lC_BallContrller.Pre = tail;
-				mSnakeSegment.RemoveAt(num);
+				front.processIndex = tail.processIndex + 1f;
+				UpdateBallAndBallDistance(front);
+				tail.Next = front;
+				front.Pre = tail;
+				mSnakeSegment.RemoveAt(index);
 			}
 		}
 	}
@@ -753,33 +738,33 @@ public class GameStylesShoot : GameStylesBase
 		if (TotleComboTime >= 5 && m_kGameOverType == GameOverType.None && m_kStartProduceItem)
 		{
 			// Picks type 4, 5 or 6; only type 4 gets the bomb effect.
-			int num = UnityEngine.Random.Range(4, 7);
-			List<LC_BallContrller> list = new List<LC_BallContrller>();
-			for (int num2 = mSnakeSegment.Count - 1; num2 >= 0; num2--)
+			int itemType = UnityEngine.Random.Range(4, 7);
+			List<LC_BallContrller> balls = new List<LC_BallContrller>();
+			for (int segmentIndex = mSnakeSegment.Count - 1; segmentIndex >= 0; segmentIndex--)
 			{
-				LC_BallContrller lC_BallContrller = mSnakeSegment[num2];
-				while (lC_BallContrller != null && !lC_BallContrller.Disposed && !lC_BallContrller.IsNextDelete)
+				LC_BallContrller ball = mSnakeSegment[segmentIndex];
+				while (ball != null && !ball.Disposed && !ball.IsNextDelete)
 				{
-					list.Add(lC_BallContrller);
-					lC_BallContrller = lC_BallContrller.Next;
+					balls.Add(ball);
+					ball = ball.Next;
 				}
 			}
-			LC_BallContrller _flyItem = ASingleton<ComponentFactory>.Instance.Create<LC_BallContrller, int>(num);
-			if (num == 4)
+			LC_BallContrller _flyItem = ASingleton<ComponentFactory>.Instance.Create<LC_BallContrller, int>(itemType);
+			if (itemType == 4)
 			{
 				_flyItem.AttachGfx("GameAssets/Gfx/effects/effects_prop_bomb_01");
 			}
 			_flyItem.m_kBall.transform.position = GameObject.Find("fayuanImage").transform.position;
-			int index = UnityEngine.Random.Range(0, list.Count);
+			int index = UnityEngine.Random.Range(0, balls.Count);
 			// With an empty chain the item stays in place and is never moved or disposed.
-			if (list.Count > index)
+			if (balls.Count > index)
 			{
-				_flyItem.m_kBall.transform.DOMove(list[index].getPosition(), 0.4f).OnComplete(delegate
+				_flyItem.m_kBall.transform.DOMove(balls[index].getPosition(), 0.4f).OnComplete(delegate
 				{
 					// The chosen ball becomes the item type only when the flight ends; if that
 					// ball has been removed by then, the result depends on the ball controller.
 					_flyItem.Dispose();
-					list[index].UpdateBallType(num);
+					balls[index].UpdateBallType(itemType);
 				});
 			}
 			TotleComboTime = 0;
@@ -825,15 +810,13 @@ public class GameStylesShoot : GameStylesBase
 		int count = mSnakeSegment.Count;
 		while (count-- > 0)
 		{
-			LC_BallContrller lC_BallContrller = mSnakeSegment[count];
-			int num = 0;
+			LC_BallContrller ball = mSnakeSegment[count];
 			do
 			{
-				lC_BallContrller.UpdateBall();
-				lC_BallContrller = lC_BallContrller.Next;
-				num++;
+				ball.UpdateBall();
+				ball = ball.Next;
 			}
-			while (lC_BallContrller != null);
+			while (ball != null);
 		}
 	}
 
@@ -842,20 +825,20 @@ public class GameStylesShoot : GameStylesBase
 		int count = FallbackQueue.Count;
 		while (count-- > 0)
 		{
-			LC_BallContrller lC_BallContrller = FallbackQueue[count];
+			LC_BallContrller ball = FallbackQueue[count];
 			// A fall-back is dropped if either ball was removed in the meantime.
-			if (lC_BallContrller.Disposed || lC_BallContrller.BallTowards.Disposed)
+			if (ball.Disposed || ball.BallTowards.Disposed)
 			{
 				FallbackQueue.RemoveAt(count);
 				continue;
 			}
 			// Rolls back at 16 path steps per second until it is one step ahead of its target,
 			// then rechecks for a colour match.
-			lC_BallContrller.processIndex -= Time.deltaTime * 16f;
-			UpdateBallConnectDistance(lC_BallContrller);
-			if (lC_BallContrller.processIndex <= lC_BallContrller.BallTowards.processIndex + 1f)
+			ball.processIndex -= Time.deltaTime * 16f;
+			UpdateBallConnectDistance(ball);
+			if (ball.processIndex <= ball.BallTowards.processIndex + 1f)
 			{
-				EliminateQueue.Add(lC_BallContrller);
+				EliminateQueue.Add(ball);
 				FallbackQueue.RemoveAt(count);
 			}
 		}
@@ -864,15 +847,15 @@ public class GameStylesShoot : GameStylesBase
 	private void UpdateFireBall()
 	{
 		float deltaTime = Time.deltaTime;
-		for (int num = mActiveBallQueue.Count - 1; num >= 0; num--)
+		for (int i = mActiveBallQueue.Count - 1; i >= 0; i--)
 		{
-			LC_FireBallController lC_FireBallController = mActiveBallQueue[num];
-			lC_FireBallController.Tick(deltaTime);
-			if (lC_FireBallController.IsOutOfBounds())
+			LC_FireBallController fireBall = mActiveBallQueue[i];
+			fireBall.Tick(deltaTime);
+			if (fireBall.IsOutOfBounds())
 			{
 				World.Scene.GetComponent<AudioManagerComponent>().PlayAudio(AudioChannel.AudioChannelType.FightSound, "GameAssets/Audio/ball_destroying");
-				mActiveBallQueue.RemoveAt(num);
-				OnBomb(lC_FireBallController);
+				mActiveBallQueue.RemoveAt(i);
+				OnBomb(fireBall);
 			}
 		}
 	}
@@ -890,8 +873,8 @@ public class GameStylesShoot : GameStylesBase
 	public void OnFire(int _chartype, Vector3 r)
 	{
 		World.Scene.GetComponent<AudioManagerComponent>().PlayAudio(AudioChannel.AudioChannelType.FightSound, "GameAssets/Audio/pop");
-		LC_FireBallController item = ASingleton<ComponentFactory>.Instance.Create<LC_FireBallController, int, Vector3, Vector3>(_chartype, m_kMapConfig.FirePoint, r);
-		mActiveBallQueue.Add(item);
-		World.Scene.GetComponent<WorldManagerComponent>().AddLogicalObjectToSence(item);
+		LC_FireBallController fireBall = ASingleton<ComponentFactory>.Instance.Create<LC_FireBallController, int, Vector3, Vector3>(_chartype, m_kMapConfig.FirePoint, r);
+		mActiveBallQueue.Add(fireBall);
+		World.Scene.GetComponent<WorldManagerComponent>().AddLogicalObjectToSence(fireBall);
 	}
 }

@@ -167,7 +167,7 @@ public class LC_BallContrller : LogicObject
         // R,R,[R],Colorful,B the count is 4. Wildcards never change the type being matched. With
         // several Bombs, _Bomb is the last one met, and the Next side is scanned last.
         LC_BallContrller pre;
-        int num = 1;
+        int count = 1;
         _pre = this;
         _next = this;
         _Bomb = null;
@@ -180,7 +180,7 @@ public class LC_BallContrller : LogicObject
                 || pre.Pre.m_eLogicalObjectType == LogicObject.LogicalObjectType.SlowDown))
             {
                 _pre = pre.Pre;
-                num++;
+                count++;
                 if(pre.Pre.m_eLogicalObjectType == LogicObject.LogicalObjectType.Bomb)
                 {
                     _Bomb = pre.Pre;
@@ -199,7 +199,7 @@ public class LC_BallContrller : LogicObject
                 || pre.Next.m_eLogicalObjectType == LogicObject.LogicalObjectType.SlowDown))
             {
                 _next = pre.Next;
-                num++;
+                count++;
                 if (pre.Next.m_eLogicalObjectType == LogicObject.LogicalObjectType.Bomb)
                 {
                     _Bomb = pre.Next;
@@ -210,6 +210,6 @@ public class LC_BallContrller : LogicObject
             break;
         }
 
-        return num;
+        return count;
     }
 }

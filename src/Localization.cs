@@ -261,9 +261,9 @@ public class Localization : ScheduleItemBase
                 if (registerImageMap.ContainsKey(languageID))
                 {
                     List<LocalizedImage> labels = registerImageMap[languageID];
-                    foreach (var item2 in labels)
+                    foreach (var label in labels)
                     {
-                        item2.SetImage(sprite);
+                        label.SetImage(sprite);
                     }
                 }
                 removeKey.Add(item.Key);
